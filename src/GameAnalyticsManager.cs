@@ -1,0 +1,80 @@
+using UnityEngine;
+
+using GameAnalyticsSDK;
+
+/// <summary>
+/// Sends gameplay events to GameAnalytics. Progression events are sent only in Normal mode; other
+/// modes use separate design-event names.
+/// </summary>
+public class GameAnalyticsManager
+{
+	public static void EnterGameEvent()
+	{
+		GameAnalytics.NewDesignEvent("StartGame", (float)ScoreManager.level);
+	}
+
+	public static void AskedShare() {
+		GameAnalytics.NewDesignEvent("Share:Ask", (float)ScoreManager.level);
+	}
+
+	public static void SharedManually() {
+		GameAnalytics.NewDesignEvent("Share:Self", (float)ScoreManager.level);
+	}
+	
+	public static void StartedLevel() {
+		if (GameManager.gameMode == GameManager.GameMode.Normal) {
+			// GameAnalytics takes the progression ID as a string, so the level is concatenated.
+			GameAnalytics.NewProgressionEvent(GA_Progression.GAProgressionStatus.GAProgressionStatusStart, "" + ScoreManager.level);
+		}
+	}
+	
+	public static void CompletedLevel() {
+		if (GameManager.gameMode == GameManager.GameMode.Normal) {
+			GameAnalytics.NewProgressionEvent(GA_Progression.GAProgressionStatus.GAProgressionStatusComplete, "" + ScoreManager.level);
+			// The design event carries the stored ReducedAdPostFB value, or 0 if unset.
+			GameAnalytics.NewDesignEvent("Level:" + ScoreManager.level, (float)PlayerPrefs.GetInt("ReducedAdPostFB", 0));
+		}
+		else {
+			GameAnalytics.NewDesignEvent("ExtremeLevel:" + ScoreManager.level, (float)PlayerPrefs.GetInt("ReducedAdPostFB", 0));
+		}
+	}
+
+	public static void FailedLevel(int failedCount) {
+		if (GameManager.gameMode == GameManager.GameMode.Normal) {
+			GameAnalytics.NewProgressionEvent(GA_Progression.GAProgressionStatus.GAProgressionStatusFail, "" + ScoreManager.level);
+			// The event value is the caller's failure count.
+			GameAnalytics.NewDesignEvent("FailedLevel:" + ScoreManager.level, (float)failedCount);
+		}
+		else {
+			GameAnalytics.NewDesignEvent("FailedExtremeLevel:" + ScoreManager.level, (float)failedCount);
+		}
+	}
+	
+	public static void ShowRankEvent()
+	{
+		GameAnalytics.NewDesignEvent("ShowRank", (float)ScoreManager.level);
+	}
+
+	public static void ResetEvent()
+	{
+		GameAnalytics.NewDesignEvent("Reset", (float)ScoreManager.level);
+	}
+	
+	// If the Facebook ID is connected, associate that ID with the player.
+	public static void SetFacebookInfo( string fbId, string gender ){
+		GameAnalytics.SetGender(GetGender(gender));
+		GameAnalytics.SetFacebookId( fbId );
+	}
+	
+	private static GA_Setup.GAGender GetGender(string gender){
+		// Any gender other than "male", including null, is reported as Female.
+		switch(gender){
+		case "male":
+			return GA_Setup.GAGender.Male;
+		case "female":
+		default:
+			return GA_Setup.GAGender.Female;
+		}
+		
+	}
+}

@@ -1,0 +1,4 @@
+public class ServerSettings
+{
+	public static string DOMAIN = "http://203.0.113.10/gameserver/";
+}
