@@ -25,8 +25,8 @@ public class CallMeMaybe : MemoryGame
 
 		int gameResultLength = 0;
 
-		if (GameManager.gameMode == GameManager.GameMode.Normal) {
-			// Normal mode at difficulty 7 gives 5+7/4=6 digits. Other modes grow twice as fast.
+		if (GameManager.gameMode == GameMode.Classic) {
+			// Classic mode at difficulty 7 gives 5+7/4=6 digits. Other modes grow twice as fast.
 			gameResultLength = 5 + difficulty / 4;
 		}
 		else {

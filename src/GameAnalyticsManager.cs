@@ -3,7 +3,7 @@ using UnityEngine;
 using GameAnalyticsSDK;
 
 /// <summary>
-/// Sends gameplay events to GameAnalytics. Progression events are sent only in Normal mode; other
+/// Sends gameplay events to GameAnalytics. Progression events are sent only in Classic mode; other
 /// modes use separate design-event names.
 /// </summary>
 public class GameAnalyticsManager
@@ -22,14 +22,14 @@ public class GameAnalyticsManager
 	}
 	
 	public static void StartedLevel() {
-		if (GameManager.gameMode == GameManager.GameMode.Normal) {
+		if (GameManager.gameMode == GameMode.Classic) {
 			// GameAnalytics takes the progression ID as a string, so the level is concatenated.
 			GameAnalytics.NewProgressionEvent(GA_Progression.GAProgressionStatus.GAProgressionStatusStart, "" + ScoreManager.level);
 		}
 	}
 	
 	public static void CompletedLevel() {
-		if (GameManager.gameMode == GameManager.GameMode.Normal) {
+		if (GameManager.gameMode == GameMode.Classic) {
 			GameAnalytics.NewProgressionEvent(GA_Progression.GAProgressionStatus.GAProgressionStatusComplete, "" + ScoreManager.level);
 			// The design event carries the stored ReducedAdPostFB value, or 0 if unset.
 			GameAnalytics.NewDesignEvent("Level:" + ScoreManager.level, (float)PlayerPrefs.GetInt("ReducedAdPostFB", 0));
@@ -40,7 +40,7 @@ public class GameAnalyticsManager
 	}
 
 	public static void FailedLevel(int failedCount) {
-		if (GameManager.gameMode == GameManager.GameMode.Normal) {
+		if (GameManager.gameMode == GameMode.Classic) {
 			GameAnalytics.NewProgressionEvent(GA_Progression.GAProgressionStatus.GAProgressionStatusFail, "" + ScoreManager.level);
 			// The event value is the caller's failure count.
 			GameAnalytics.NewDesignEvent("FailedLevel:" + ScoreManager.level, (float)failedCount);

@@ -232,6 +232,7 @@ public class GameFacebook : MonoBehaviour
 		if (!loggedIn) {
 			Debug.Log("Not logged in, time to login");
 
+			tmpActionInteger = score;
 			nextAction = NextAction.PostScore;
 			Login();
 			return;

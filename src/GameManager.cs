@@ -136,6 +136,7 @@ public class GameManager : MonoBehaviour {
 			UIFrontpage.ToggleTimer(true);
 			if(isFirstExtremeLevel){
 				TimeManager.Restart();
+				isFirstExtremeLevel = false;
 				AdsManager.IncrementInterstitialAdCounter();
 			}
 		}		

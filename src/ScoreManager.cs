@@ -27,7 +27,7 @@ public class ScoreManager : MonoBehaviour {
     public static int myScoreExtreme { get { return myLeaderboardScoreExtreme.score; } }
     public static int level {
         get {
-            if( GameManager.gameMode == GamesMode.Classic )
+            if( GameManager.gameMode == GameMode.Classic )
                 return myScoreClassic;
             else 
                 return curExtremelevel;                
@@ -35,7 +35,7 @@ public class ScoreManager : MonoBehaviour {
         // Classic always overwrites and saves, even with a lower value. Extreme saves only a new
         // best.
         set {
-            if( GameManager.gameMode == GamesMode.Classic ) {
+            if( GameManager.gameMode == GameMode.Classic ) {
                 myLeaderboardScoreClassic.score = value;
                 WriteMyLeaderboardScore();
             }
@@ -51,7 +51,7 @@ public class ScoreManager : MonoBehaviour {
 
     public static int topestScore {
         get {
-            if( GameManager.gameMode == GamesMode.Classic )
+            if( GameManager.gameMode == GameMode.Classic )
                 return topestScoreClassic;
             else
                 return topestScoreExtreme;
@@ -101,7 +101,7 @@ public class ScoreManager : MonoBehaviour {
             Debug.Log( "ScoreManager:ReportScore - " + level );
         
         // In Extreme mode this submits the current level, not the stored best.
-        if( GameManager.gameMode == GamesMode.Classic )
+        if( GameManager.gameMode == GameMode.Classic )
             GameCenterPlayGamesManager.ReportClassicScore( level );
         else
             GameCenterPlayGamesManager.ReportExtremeScore( level );
