@@ -232,8 +232,6 @@ namespace UnityEngine
 			set { localPosition = parent == null ? value : value - parent.position; }
 		}
 
-		internal override Component CloneFor(GameObject owner) { throw new InvalidOperationException("a Transform is not copied"); }
-
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 	}
 }
