@@ -119,10 +119,12 @@ namespace UnityEngine
 			return store.TryGetValue(key, out value) && value.StartsWith(type) ? value.Substring(type.Length) : null;
 		}
 
+		static void Save() { File.WriteAllText(file, JsonSerializer.Serialize(store)); }
+
 		static void Set(string key, string value)
 		{
 			store[key] = value;
-			File.WriteAllText(file, JsonSerializer.Serialize(store));
+			Save();
 		}
 
 		public static string GetString(string key, string defaultValue = "") { return Get(key, "s:") ?? defaultValue; }
@@ -133,7 +135,7 @@ namespace UnityEngine
 
 		public static void DeleteKey(string key)
 		{
-			if (store.Remove(key)) File.WriteAllText(file, JsonSerializer.Serialize(store));
+			if (store.Remove(key)) Save();
 		}
 	}
 
