@@ -181,7 +181,11 @@ public class AdsManager : MonoBehaviour
 		// AdMob.
 		Prime31.Chartboost.cacheInterstitial("None");
 		
-		// Each load makes a new InterstitialAd and attaches the four handlers to it.
+		// Each load destroys the previous InterstitialAd, makes a new one and attaches the four
+		// handlers to it.
+		if (_interstitialAd != null) {
+			_interstitialAd.Destroy();
+		}
 		_interstitialAd = new InterstitialAd(instance.admobInterstitialAdIdAndroid);
 		
 		_interstitialAd.AdOpened += HandleInterstitialAdOpened;  

@@ -55,6 +55,12 @@ public class GameCenterPlayGamesManager : MonoBehaviour {
 		PlayGameServices.attemptSilentAuthentication();
 	}
 
+	void OnDestroy() {
+		GPGManager.authenticationSucceededEvent -= PlayerAuthenticated;
+		GPGManager.loadScoresSucceededEvent -= ScoresLoaded;
+		GPGManager.loadCurrentPlayerLeaderboardScoreSucceededEvent -= CurrentPlayerScoreLoaded;
+	}
+
 	private static void PlayerAuthenticated( string param ) {
 		if( instance.debugMode )
 			Debug.Log( string.Format( "GameCenterPlayGamesManager:PlayerAuthenticated({0}) - _isAutheticatedLoaded:{1}", param, _isAutheticatedLoaded ) );

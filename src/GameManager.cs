@@ -44,6 +44,10 @@ public class GameManager : MonoBehaviour {
 		EtceteraComboManager.ScheduleAskForReview();
 	}	
 	
+	void OnDestroy () {
+		NotificationLocalManager.scheduleNotificationsEvent -= ScheduleNotifications;
+	}
+	
 	public string notificationMsgBody {
 		get{
 			if(ScoreManager.myScoreClassic >= LEVEL_ASK_REVIEW&&ScoreManager.myScoreClassic < 75){
@@ -72,7 +76,7 @@ public class GameManager : MonoBehaviour {
 		}
 	}
 	
-	private float lastEscapeDownTime;
+	private float lastEscapeDownTime = float.NegativeInfinity;
 	void OnEscapeKeyUp(){
 		if(Time.unscaledTime - lastEscapeDownTime<=5.0f){
 			Application.Quit();

@@ -159,7 +159,9 @@ public class HouseAdsManager : MonoBehaviour {
 
         if (houseAdsGet.error != null) {
 			Debug.LogWarning("GetHouseAdsInfo Error: "+houseAdsGet.error);
-			// On a network error the cached list is used, so a popup can still appear offline.
+			// On a network error the cached list is used, so a popup can still appear offline. Its
+			// textures were all read in Awake.
+			isAllTexturesLoaded = true;
 			StartCoroutine(ShowHouseAdCoroutine(GetFirstValidHouseAd()));
 			yield break;
 		}
@@ -277,6 +279,8 @@ public class HouseAdsManager : MonoBehaviour {
                 if (debugMode) Debug.Log(string.Format("Downloading {0}", imageUrl));
 
                 yield return www;
+                // A failed download is neither cached nor shown; the next launch tries again.
+                if (www.error != null) continue;
 
                 string filePath = fileFullPath;
                 if (filePath != null) {
@@ -338,7 +342,13 @@ public class HouseAdsManager : MonoBehaviour {
             yield break;
         }
 
-        while (hai.texture == null) yield return null;
+        while (hai.texture == null && !isAllTexturesLoaded) yield return null;
+        if (hai.texture == null) {
+            // Its image could not be had, so this counts as a launch with no ad.
+            AddHouseAdsWaited();
+            DoShowComplete();
+            yield break;
+        }
 
         DoShowHouseAd(hai);
     }

@@ -26,7 +26,7 @@ public class ServerHelper
 			for (int i = 0, c = ht.Count; i < c; i++)
 			{
 				if (!ht.ContainsKey(i.ToString())) break;
-				l.Add(ht[i.ToString()].ToString());
+				l.Add("" + ht[i.ToString()]);
 			}
 		}
 		catch (System.Exception)
@@ -78,7 +78,7 @@ public class ServerHelper
 
 	public static string GetChecksumRaw(Hashtable ht, params string[] keys) { return GetChecksumRaw(GetStringArray(ht, keys)); }
 
-	public static string GetOrderChecksumRaw(Hashtable ht) { return GetChecksumRaw(GetStringArray(ht)); }
+	public static string GetOrderChecksumRaw(Hashtable ht) { return GetChecksumRaw(GetOrderedStringArray(ht)); }
 
 	public static string GetOrderedChecksumRawWithKeys(Hashtable ht, params string[] keys)
 	{

@@ -32,7 +32,7 @@ public class WrongCard : MemoryGame {
 		}
 		string[] type = new string[]{"spade","heart","diamond","club"};
 		float x = - (((count-1 > eachRowCards )? eachRowCards:count-1)*(96+offset) /2);
-		float y = (Mathf.Floor(count/eachRowCards)*(128+offset))/2;
+		float y = (Mathf.Floor((count-1)/(eachRowCards+1))*(128+offset/2))/2;
 		int cols = 0;
 		int rows = 0;
 		for(int i = 0;i < count;i++){

@@ -125,16 +125,29 @@ public sealed class ServerStandIn : IDisposable
 	readonly List<string> log = new List<string>();
 	public readonly string url;
 
-	public ServerStandIn()
+	/// <summary>Serves stubs/server, or a copy of it without the file named leaveOut.</summary>
+	public ServerStandIn(string leaveOut = null)
 	{
 		var dir = AppContext.BaseDirectory;
 		while (!Directory.Exists(Path.Combine(dir, "stubs", "server"))) dir = Path.GetDirectoryName(dir);
+		var served = Path.Combine(dir, "stubs", "server");
+		if (leaveOut != null)
+		{
+			var copy = Directory.CreateTempSubdirectory("server").FullName;
+			foreach (var file in Directory.GetFiles(served, "*", SearchOption.AllDirectories).Where(f => Path.GetFileName(f) != leaveOut))
+			{
+				var to = Path.Combine(copy, Path.GetRelativePath(served, file));
+				Directory.CreateDirectory(Path.GetDirectoryName(to));
+				File.Copy(file, to);
+			}
+			served = copy;
+		}
 		var listener = new TcpListener(IPAddress.Loopback, 0);
 		listener.Start();
 		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
 		listener.Stop();
 		url = "http://127.0.0.1:" + port + "/";
-		process = Process.Start(new ProcessStartInfo("python3", "-u -m http.server " + port + " --bind 127.0.0.1 --directory " + Path.Combine(dir, "stubs", "server")) {
+		process = Process.Start(new ProcessStartInfo("python3", "-u -m http.server " + port + " --bind 127.0.0.1 --directory " + served) {
 			RedirectStandardError = true, RedirectStandardOutput = true, UseShellExecute = false });
 		process.ErrorDataReceived += (sender, e) => { lock (log) log.Add(e.Data); };
 		process.BeginErrorReadLine();

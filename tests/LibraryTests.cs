@@ -15,6 +15,7 @@ public class LibraryTests
 		Assert.Equal(Md5("a|b|LICENSE_KEY_PLACEHOLDER"), ServerHelper.GetChecksum("a|b|"));
 		var ht = new Hashtable { { "0", "a" }, { "1", "b" }, { "3", "d" } };
 		Assert.Equal(new[] { "a", "b" }, ServerHelper.GetOrderedStringArray(ht));
+		Assert.Equal("a|b|", ServerHelper.GetOrderChecksumRaw(ht));
 		var nested = new Hashtable { { "0", new Hashtable { { "id", "7" } } }, { "2", new Hashtable() } };
 		Assert.Equal("7", ServerHelper.GetOrderedHashtableArray(nested)[0]["id"]);
 		Assert.Single(ServerHelper.GetOrderedHashtableArray(nested));

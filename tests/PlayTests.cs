@@ -220,6 +220,19 @@ public class PlayTests
 			}
 			using (new Game(dataDir, server.url))
 				Assert.Null(Game.Line("house ad: "));
+			// A download that fails is not cached as the image: the ad waits for a later launch.
+			using (var broken = new ServerStandIn("tile_twister_portrait.png"))
+			{
+				string brokenDataDir;
+				using (var game = new Game(server: broken.url))
+				{
+					brokenDataDir = game.dataDir;
+					Assert.Null(Game.Line("house ad: "));
+					Assert.False(System.IO.File.Exists(System.IO.Path.Combine(brokenDataDir, "tile_twister_portrait.png")));
+				}
+				using (new Game(brokenDataDir, server.url))
+					Assert.Equal("house ad: image 320x480", Game.Line("house ad: "));
+			}
 			server.Dispose();
 			using (new Game(dataDir, server.url))
 				Assert.Null(Game.Line("house ad: "));
