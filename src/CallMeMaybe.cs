@@ -9,7 +9,7 @@ public class CallMeMaybe : MemoryGame
 	protected override void Start ()
 	{
 		// The extra time grows with difficulty in steps of three levels.
-		secordsAllowed += difficulty / 3 * .01f;
+		secondsAllowed += difficulty / 3 * .01f;
 
 		base.Start();
 		DoNumberSequence();

@@ -134,7 +134,7 @@ public class GameManager : MonoBehaviour {
 		MemoryGame game = instance.gameObject.AddComponent(gameScriptName) as MemoryGame;
 		game.difficulty = ScoreManager.level / MEMORY_GAMES_SCRIPT_NAMES.Length;
 
-		game.secordsAllowed = SECONDS_ALLOWED[game.difficulty % 3];
+		game.secondsAllowed = SECONDS_ALLOWED[game.difficulty % 3];
 		
 		if(gameMode == GameMode.Extreme){
 			UIFrontpage.ToggleTimer(true);

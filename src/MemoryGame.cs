@@ -22,7 +22,7 @@ public class MemoryGame : MonoBehaviour {
 	protected string hint = string.Empty;
 	protected List<int> correctAnswers;
 	protected string answerSprite = string.Empty;
-	public float secordsAllowed;
+	public float secondsAllowed;
 	protected float allowTimeModifier = 1.0f;
 
 	protected bool _allowInput = true;
@@ -38,9 +38,9 @@ public class MemoryGame : MonoBehaviour {
 		correctAnswers = new List<int>();
 		
 		if(GameManager.gameMode == GameMode.Classic)
-			secordsAllowed *= allowTimeModifier;
+			secondsAllowed *= allowTimeModifier;
 		else{
-			secordsAllowed = 0.35f;
+			secondsAllowed = 0.35f;
 		}
 			
 		_currentPhase = Phases.Look;		
@@ -56,7 +56,7 @@ public class MemoryGame : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		
-		if(_currentPhase == Phases.Look && Time.time - startTime > secordsAllowed){
+		if(_currentPhase == Phases.Look && Time.time - startTime > secondsAllowed){
 			_currentPhase = Phases.Hint;
 			StartCoroutine("ShowHint");
 		}

@@ -22,7 +22,7 @@ public class NumberSequence : MemoryGame {
 		}
 		
 		count = Mathf.Clamp(count, 4, 16);
-		secordsAllowed += (count-4)*0.05f;
+		secondsAllowed += (count-4)*0.05f;
 		hint = "Numerical Order";
 		
 		List<GameObject> numbers = new List<GameObject>();
