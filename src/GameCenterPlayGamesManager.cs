@@ -5,7 +5,7 @@ using UnityEngine.SocialPlatforms;
 
 /// <summary>
 /// Handle communication with Game Center and Play Games
-/// Not to be confused with GPGManager and GameCenterMAnager
+/// Not to be confused with GPGManager and GameCenterManager
 /// </summary>
 public class GameCenterPlayGamesManager : MonoBehaviour {
 
@@ -13,7 +13,7 @@ public class GameCenterPlayGamesManager : MonoBehaviour {
 	private const string LEADERBOARD_EXTREME_ID = "YOUR_EXTREME_LEADERBOARD_ID";
 
 	private static GameCenterPlayGamesManager _instance;
-	private static bool _isAutheticatedLoaded = false;
+	private static bool _isAuthenticatedLoaded = false;
 
 	public  bool debugMode;
 
@@ -63,21 +63,21 @@ public class GameCenterPlayGamesManager : MonoBehaviour {
 
 	private static void PlayerAuthenticated( string param ) {
 		if( instance.debugMode )
-			Debug.Log( string.Format( "GameCenterPlayGamesManager:PlayerAuthenticated({0}) - _isAutheticatedLoaded:{1}", param, _isAutheticatedLoaded ) );
+			Debug.Log( string.Format( "GameCenterPlayGamesManager:PlayerAuthenticated({0}) - _isAuthenticatedLoaded:{1}", param, _isAuthenticatedLoaded ) );
 		// The flag is static, so repeated authentication events load leaderboards only once per
 		// process.
-		if( _isAutheticatedLoaded )
+		if( _isAuthenticatedLoaded )
 			return;
 
-		DoPlayerAutheticated();
+		DoPlayerAuthenticated();
 		PlayGameServices.loadCurrentPlayerLeaderboardScore( LEADERBOARD_CLASSIC_ID, GPGLeaderboardTimeScope.AllTime, false );
 		PlayGameServices.loadCurrentPlayerLeaderboardScore( LEADERBOARD_EXTREME_ID, GPGLeaderboardTimeScope.AllTime, false );
 	}
 
-	private static void DoPlayerAutheticated() {
+	private static void DoPlayerAuthenticated() {
 		// Set before anything else: ReportScore and ReportBrainAchievements drop all calls until
 		// this is true.
-		_isAutheticatedLoaded = true;
+		_isAuthenticatedLoaded = true;
 		DownloadLeaderboard();
 	}
 	
@@ -161,13 +161,13 @@ public class GameCenterPlayGamesManager : MonoBehaviour {
 	}
 
 	private static void ReportScore( string leaderboardId, long score ) {
-		if( !_isAutheticatedLoaded ) 
+		if( !_isAuthenticatedLoaded ) 
 			return;
 		PlayGameServices.submitScore( leaderboardId, score, string.Empty );
 	}
 
 	public static void ReportBrainAchievements( int level ) {
-		if( !_isAutheticatedLoaded ) 
+		if( !_isAuthenticatedLoaded ) 
 			return;
 		if( instance.debugMode )
 			Debug.Log( "GameCenterPlayGamesManager:ReportBrainAchievements(" + level + ")" );
