@@ -16,7 +16,7 @@ public class ScoreManager : MonoBehaviour {
     /// <summary>
     /// The level being played in Extreme mode, kept apart from the best Extreme score.
     /// </summary>
-    private static int curExtremelevel = 1;
+    private static int curExtremeLevel = 1;
 
     /// <summary>
     /// These dereference the stored scores, which Awake creates, so they must not be read before
@@ -30,7 +30,7 @@ public class ScoreManager : MonoBehaviour {
             if( GameManager.gameMode == GameMode.Classic )
                 return myScoreClassic;
             else 
-                return curExtremelevel;                
+                return curExtremeLevel;                
         }
         // Classic always overwrites and saves, even with a lower value. Extreme saves only a new
         // best.
@@ -40,8 +40,8 @@ public class ScoreManager : MonoBehaviour {
                 WriteMyLeaderboardScore();
             }
             else {
-                curExtremelevel = value;
-                if( curExtremelevel > myScoreExtreme ) {
+                curExtremeLevel = value;
+                if( curExtremeLevel > myScoreExtreme ) {
                     myLeaderboardScoreExtreme.score = value;
                     WriteMyLeaderboardScore();
                 }
@@ -123,6 +123,6 @@ public class ScoreManager : MonoBehaviour {
     public static void ResetCurrentExtremeLevel() {
         // Extreme resumes five levels below the best but never below 1. A best of 12 gives 7, and
         // a best of 3 gives 1.
-        curExtremelevel = Mathf.Max( myScoreExtreme - 5, 1 );
+        curExtremeLevel = Mathf.Max( myScoreExtreme - 5, 1 );
     }
 }
