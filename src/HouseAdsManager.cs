@@ -57,9 +57,8 @@ public class HouseAdsManager : MonoBehaviour {
             // with those of the image file.
             Texture2D tex = new Texture2D(hai.width, hai.height, TextureFormat.RGB24, false);
             try {
-                string imagePath = fileFullPath;
-                if (debugMode) Debug.Log(@"HouseAdsManager:ReadCachedHouseAds - Reading " + imagePath);
-                byte[] bytes = File.ReadAllBytes(imagePath);
+                if (debugMode) Debug.Log(@"HouseAdsManager:ReadCachedHouseAds - Reading " + fileFullPath);
+                byte[] bytes = File.ReadAllBytes(fileFullPath);
                 tex.LoadImage(bytes);
             }
             catch { tex = null; }
@@ -73,12 +72,12 @@ public class HouseAdsManager : MonoBehaviour {
     /// Texture is assumed to be loaded and cached.
     /// </summary>
     public void WriteCachedHouseAds() {
-        string[] housAdCachedReady = new string[houseAdInfos.Count];
+        string[] houseAdCachedReady = new string[houseAdInfos.Count];
         for (int i = 0, imax = houseAdInfos.Count; i < imax; ++i) {
-            housAdCachedReady[i] = houseAdInfos[i].playerPrefString;
+            houseAdCachedReady[i] = houseAdInfos[i].playerPrefString;
         }
 
-        PlayerPrefsX.SetStringArray(PREFS_HOUSE_AD_CACHED, housAdCachedReady);
+        PlayerPrefsX.SetStringArray(PREFS_HOUSE_AD_CACHED, houseAdCachedReady);
     }
 
     /// <summary>
@@ -132,15 +131,15 @@ public class HouseAdsManager : MonoBehaviour {
 		shownHouseAdIds = new List<int>(PlayerPrefsX.GetIntArray(PREFS_SHOWN_HOUSE_AD_IDS));
 	}
   
-    void WriteShownedHouseAdIds() {
+    void WriteShownHouseAdIds() {
         PlayerPrefsX.SetIntArray(PREFS_SHOWN_HOUSE_AD_IDS, shownHouseAdIds.ToArray());
 	}
 
     /// <summary>
     /// Clears the shown house ad ids. To be used in debug mode.
     /// </summary>
-    [ContextMenu("ClearShownedHouseAdIds")]
-    void ClearShownedHouseAdIds() {
+    [ContextMenu("ClearShownHouseAdIds")]
+    void ClearShownHouseAdIds() {
         shownHouseAdIds.Clear();
         PlayerPrefs.DeleteKey(PREFS_SHOWN_HOUSE_AD_IDS);
         Debug.Log("Clear shown house ad IDs successfully.");
@@ -188,7 +187,7 @@ public class HouseAdsManager : MonoBehaviour {
                 // An empty server list removes cached images, entries and shown IDs, so the next
                 // non-empty list starts from scratch.
                 ClearCachedHouseAds();
-                ClearShownedHouseAdIds();
+                ClearShownHouseAdIds();
             }
 			#endregion
 		} 
@@ -230,7 +229,7 @@ public class HouseAdsManager : MonoBehaviour {
 		// it replaces.
 		UpdateHouseAdInfos(newHouseAdInfos);
 		
-		StartCoroutine(PreloadLoadTexturesCoroutine());
+		StartCoroutine(PreloadTexturesCoroutine());
         StartCoroutine(ShowHouseAdCoroutine(GetFirstValidHouseAd()));
 
 	}
@@ -268,7 +267,7 @@ public class HouseAdsManager : MonoBehaviour {
     /// <summary>
     /// Preload house ad textures.
     /// </summary>
-    IEnumerator PreloadLoadTexturesCoroutine() {
+    IEnumerator PreloadTexturesCoroutine() {
         for (int i = 0, imax = houseAdInfos.Count; i < imax; ++i) {
 
             HouseAdInfo hai = houseAdInfos[i];
@@ -282,12 +281,11 @@ public class HouseAdsManager : MonoBehaviour {
                 // A failed download is neither cached nor shown; the next launch tries again.
                 if (www.error != null) continue;
 
-                string filePath = fileFullPath;
-                if (filePath != null) {
+                if (fileFullPath != null) {
                     // The download is saved as PNG whatever its source format. With a null path
                     // the image is kept in memory only.
-                    File.WriteAllBytes(filePath, www.texture.EncodeToPNG());
-                    if (debugMode) Debug.Log(string.Format("Saving to {0}", filePath));
+                    File.WriteAllBytes(fileFullPath, www.texture.EncodeToPNG());
+                    if (debugMode) Debug.Log(string.Format("Saving to {0}", fileFullPath));
                 }
 
                 hai.SetTexture(www.texture);
@@ -295,9 +293,8 @@ public class HouseAdsManager : MonoBehaviour {
             else {
                 Texture2D tex = new Texture2D(hai.width, hai.height, TextureFormat.RGB24, false);
                 try {
-                    string imagePath = fileFullPath;
-                    if (debugMode) Debug.Log(string.Format("Reading {0}", imagePath));
-                    byte[] bytes = File.ReadAllBytes(imagePath);
+                    if (debugMode) Debug.Log(string.Format("Reading {0}", fileFullPath));
+                    byte[] bytes = File.ReadAllBytes(fileFullPath);
                     tex.LoadImage(bytes);
                 }
                 catch { tex = null; }
@@ -357,7 +354,7 @@ public class HouseAdsManager : MonoBehaviour {
         // Reset before the shared increment, so the shown ad ends this launch at 1.
         hai.numLaunchesWaited = 0;
         shownHouseAdIds.Add(hai.id);
-        WriteShownedHouseAdIds();
+        WriteShownHouseAdIds();
         AddHouseAdsWaited();
 
         uiHouseAd.UpdateHouseAd(hai);
