@@ -123,6 +123,6 @@ public class ScoreManager : MonoBehaviour {
     public static void ResetCurrentExtremeLevel() {
         // Extreme resumes five levels below the best but never below 1. A best of 12 gives 7, and
         // a best of 3 gives 1.
-        curExtremeLevel = Mathf.Max( myScoreExtreme - 5, 1 );
+        curExtremeLevel = Mathf.Max( myScoreExtreme - GameManager.LEVEL_BACKWARD_CONTINUE_EXTREME, 1 );
     }
 }

@@ -65,7 +65,7 @@ public class UIGameModeSwitcher : MonoBehaviour {
 	}
 
 	public static void CheckExtremeModeUnlocked() {
-		if (ScoreManager.myScoreClassic >= 25) {
+		if (ScoreManager.myScoreClassic >= GameManager.LEVEL_UNLOCK_EXTREME) {
 			if (!isExtremeNoticeShown) {
 				UIConfirm.Show("Extreme Mode!", "Congratulations! You have unlock Extreme Mode.", SwitchToExtremeMode, ConfirmButton.Yes);
 				isExtremeNoticeShown = true;
