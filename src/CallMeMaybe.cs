@@ -35,7 +35,7 @@ public class CallMeMaybe : MemoryGame
 
 		gameResultLength = Mathf.Clamp( gameResultLength, 5, 27 );
 
-		int resultIndexRange = 3 + (int)(difficulty % 3 + difficulty / 3);
+		int resultIndexRange = 3 + difficulty % 3 + difficulty / 3;
 		resultIndexRange = Mathf.Clamp( resultIndexRange, 4, 10 );
 
 		GameObject note = NGUITools.AddChild(GameObject.Find("GameStage"), Resources.Load<GameObject>("NumberNote"));

@@ -10,15 +10,15 @@ public class GameAnalyticsManager
 {
 	public static void EnterGameEvent()
 	{
-		GameAnalytics.NewDesignEvent("StartGame", (float)ScoreManager.level);
+		GameAnalytics.NewDesignEvent("StartGame", ScoreManager.level);
 	}
 
 	public static void AskedShare() {
-		GameAnalytics.NewDesignEvent("Share:Ask", (float)ScoreManager.level);
+		GameAnalytics.NewDesignEvent("Share:Ask", ScoreManager.level);
 	}
 
 	public static void SharedManually() {
-		GameAnalytics.NewDesignEvent("Share:Self", (float)ScoreManager.level);
+		GameAnalytics.NewDesignEvent("Share:Self", ScoreManager.level);
 	}
 	
 	public static void StartedLevel() {
@@ -32,10 +32,10 @@ public class GameAnalyticsManager
 		if (GameManager.gameMode == GameMode.Classic) {
 			GameAnalytics.NewProgressionEvent(GA_Progression.GAProgressionStatus.GAProgressionStatusComplete, "" + ScoreManager.level);
 			// The design event carries the stored ReducedAdPostFB value, or 0 if unset.
-			GameAnalytics.NewDesignEvent("Level:" + ScoreManager.level, (float)PlayerPrefs.GetInt("ReducedAdPostFB", 0));
+			GameAnalytics.NewDesignEvent("Level:" + ScoreManager.level, PlayerPrefs.GetInt("ReducedAdPostFB", 0));
 		}
 		else {
-			GameAnalytics.NewDesignEvent("ExtremeLevel:" + ScoreManager.level, (float)PlayerPrefs.GetInt("ReducedAdPostFB", 0));
+			GameAnalytics.NewDesignEvent("ExtremeLevel:" + ScoreManager.level, PlayerPrefs.GetInt("ReducedAdPostFB", 0));
 		}
 	}
 
@@ -43,21 +43,21 @@ public class GameAnalyticsManager
 		if (GameManager.gameMode == GameMode.Classic) {
 			GameAnalytics.NewProgressionEvent(GA_Progression.GAProgressionStatus.GAProgressionStatusFail, "" + ScoreManager.level);
 			// The event value is the caller's failure count.
-			GameAnalytics.NewDesignEvent("FailedLevel:" + ScoreManager.level, (float)failedCount);
+			GameAnalytics.NewDesignEvent("FailedLevel:" + ScoreManager.level, failedCount);
 		}
 		else {
-			GameAnalytics.NewDesignEvent("FailedExtremeLevel:" + ScoreManager.level, (float)failedCount);
+			GameAnalytics.NewDesignEvent("FailedExtremeLevel:" + ScoreManager.level, failedCount);
 		}
 	}
 	
 	public static void ShowRankEvent()
 	{
-		GameAnalytics.NewDesignEvent("ShowRank", (float)ScoreManager.level);
+		GameAnalytics.NewDesignEvent("ShowRank", ScoreManager.level);
 	}
 
 	public static void ResetEvent()
 	{
-		GameAnalytics.NewDesignEvent("Reset", (float)ScoreManager.level);
+		GameAnalytics.NewDesignEvent("Reset", ScoreManager.level);
 	}
 	
 	// If the Facebook ID is connected, associate that ID with the player.

@@ -288,7 +288,7 @@ public class MemoryGame : MonoBehaviour {
 	List<Vector2> availablePos = new List<Vector2>();
 	protected void EmptyPositionMap(){
 		int x =Mathf.FloorToInt(8.0f*GameManager.screenRatio);
-		int y = Mathf.FloorToInt(8);
+		int y = 8;
 		availablePos = new List<Vector2>();
 		for(int i = 0; i<x;i++){
 			for(int j=0; j<y;j++){

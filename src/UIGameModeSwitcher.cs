@@ -23,8 +23,7 @@ public class UIGameModeSwitcher : MonoBehaviour {
 	}
 
 	public void SwitchMode() {
-		var mode = GameManager.gameMode == GameMode.Classic ? 1 : 0;
-		ChangeMode((GameMode)mode);
+		ChangeMode(GameManager.gameMode == GameMode.Classic ? GameMode.Extreme : GameMode.Classic);
 
 		AdsManager.ShowInterstitialAd(true);
 	}
