@@ -27,9 +27,7 @@ public class GameFacebook : MonoBehaviour
 
 	public bool loggedIn {
 		get {
-			bool toRet = false;	
-			toRet = FacebookCombo.isSessionValid();
-			return toRet;
+			return FacebookCombo.isSessionValid();
 		}
 	}
 
@@ -330,9 +328,7 @@ public class GameFacebook : MonoBehaviour
 			Debug.Log( string.Format("GameFacebook:PostScoreWithShareDialog({0}, {1})", level, desc) );				
 		}
 		
-		Dictionary<string, object> options;
-					
-		options = new Dictionary<string, object>() {
+		Dictionary<string, object> options = new Dictionary<string, object>() {
 			{ "title", "Level " + level },
 			{ "contentURL", GAME_URL },
 			{ "imageURL", IMAGE_URL + GameManager.Level2BrainName(level).ToLower().Replace(" ", "_") + ".png" },
