@@ -92,8 +92,7 @@ public static class PlayerPrefsX
             
 		        string[] thisArray = PlayerPrefs.GetString( key ).Split( "|"[0] );
 
-               	bool[] boolValue=null;
-		        boolValue = new bool[thisArray.Length];
+               	bool[] boolValue = new bool[thisArray.Length];
 
 		        for ( int i = 0 ; i < thisArray.Length ; i++ )
 			{
@@ -107,8 +106,7 @@ public static class PlayerPrefsX
 
 		 else
        	  	{
-               bool[] defaultArray = new bool[0];
-               return defaultArray;
+               return new bool[0];
          	} 
 
 	 }
@@ -203,8 +201,7 @@ public static class PlayerPrefsX
             
 		        string[] thisArray = PlayerPrefs.GetString( key ).Split( "|"[0] );
 
-               	int[] intValue=null;
-		        intValue = new int[thisArray.Length];
+               	int[] intValue = new int[thisArray.Length];
 
 		        for ( int i = 0 ; i < thisArray.Length ; i++ )
 			{
@@ -218,8 +215,7 @@ public static class PlayerPrefsX
 
 		 else
        	  	{
-               int[] defaultArray = new int[0];
-               return defaultArray;
+               return new int[0];
          	} 
 	 }
 
@@ -315,8 +311,7 @@ public static class PlayerPrefsX
             
 		        string[] thisArray = PlayerPrefs.GetString( key ).Split( "|"[0] );
 
-               	float[] floatValue=null;
-		        floatValue = new float[thisArray.Length];
+               	float[] floatValue = new float[thisArray.Length];
 
 		        for ( int i = 0 ; i < thisArray.Length ; i++ )
 			{
@@ -328,8 +323,7 @@ public static class PlayerPrefsX
 
 		 else
        	  	{
-               float[] defaultArray = new float[0];
-               return defaultArray;
+               return new float[0];
          	} 
 	 }
 
@@ -411,8 +405,7 @@ public static class PlayerPrefsX
 	public static bool SetStringArray(string key, params string[] stringArray)
 	{
        // The newline separator matches the one GetStringArray(key) splits on.
-       if(!SetStringArray(key, "\n"[0],stringArray)) return false;
-       return true;
+       return SetStringArray(key, "\n"[0],stringArray);
     }
 
     /// <summary>
@@ -438,8 +431,7 @@ public static class PlayerPrefsX
 
         else
         {
-            string[] defaultArray = new string[0];
-            return defaultArray;
+            return new string[0];
         } 
 
     }
@@ -460,8 +452,7 @@ public static class PlayerPrefsX
 
 		 else
        	  	{
-               string[] defaultArray = new string[0];
-               return defaultArray;
+               return new string[0];
          	} 
 	 }
 
