@@ -5,7 +5,7 @@ using Prime31;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The jobs of the game, played through the scene the example builds.</summary>
+/// <summary>The game played through the scene the example builds.</summary>
 public class PlayTests
 {
 	[Fact]
