@@ -332,16 +332,10 @@ public class HouseAdsManager : MonoBehaviour {
     IEnumerator ShowHouseAdCoroutine(HouseAdInfo hai) {
         if (debugMode) Debug.Log(string.Format("HouseAdsManager:ShowHouseAdCoroutine({0})", hai));
         
-        if (hai == null) {
-            // A launch with no ad still counts toward every ad's counter.
-            AddHouseAdsWaited();
-            DoShowComplete();
-            yield break;
-        }
-
-        while (hai.texture == null && !isAllTexturesLoaded) yield return null;
-        if (hai.texture == null) {
-            // Its image could not be had, so this counts as a launch with no ad.
+        while (hai != null && hai.texture == null && !isAllTexturesLoaded) yield return null;
+        if (hai == null || hai.texture == null) {
+            // A launch with no ad, or with one whose image could not be had, still counts toward
+            // every ad's counter.
             AddHouseAdsWaited();
             DoShowComplete();
             yield break;
